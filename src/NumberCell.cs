@@ -25,7 +25,7 @@ namespace Sudoku.Core {
                     // Publishes about 100 ms later on the UI thread, once per assignment, even
                     // when the value is unchanged.
                     Task.Delay(100).ContinueWith(t => {
-                        _events.PublishOnUIThread(new NumberCellChangedEvent());
+                        _events.PublishOnUIThreadAsync(new NumberCellChangedEvent());
                     });
                 }
             }
