@@ -121,6 +121,7 @@ namespace Sudoku.Core
             for (int x = 0; x < 9; x++)
                 for (int y = 0; y < 9; y++)
                     Numbers[x, y].Editable = Numbers[x, y].Number == 0;
+            Finished = false;
         }
 
         /// <summary>
@@ -139,7 +140,7 @@ namespace Sudoku.Core
             foreach (var row in _numbersRows)
                 nonFilledCells += row.Count(cell => cell.Number == 0);
 
-            // Finished is only ever set to true here; nothing shown resets it to false.
+            // Finished is only set to true here; GenerateBoard resets it for a new game.
             if (invalidCells.Count == 0 && nonFilledCells == 0) Finished = true;
         }
 

@@ -71,6 +71,10 @@ namespace Sudoku.Tests {
             core.Numbers[0, 0].Number = solution[0, 0];
             core.OnNumberChanged(new NumberCellChangedEvent());
             Assert.True(core.Finished);
+
+            // A new game on the same instance starts unfinished.
+            core.GenerateBoard();
+            Assert.False(core.Finished);
         }
 
         [Theory]
