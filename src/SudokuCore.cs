@@ -130,7 +130,7 @@ namespace Sudoku.Core
         /// </summary>
         public void OnNumberChanged(NumberCellChangedEvent e)
         {
-            List<NumberCell> invalidCells = IsValid();
+            List<NumberCell> invalidCells = FindInvalidCells();
             // Every cell is reset to valid first so a cell fixed by the last change loses its
             // invalid mark.
             _numbersRows.ForEach(row => row.ForEach(cell => cell.Valid = true));
@@ -148,7 +148,7 @@ namespace Sudoku.Core
         /// Returns every non-zero cell that shares its number with another cell in the same row,
         /// column or box; empty cells never count as clashes.
         /// </summary>
-        private List<NumberCell> IsValid()
+        private List<NumberCell> FindInvalidCells()
         {
             List<NumberCell> invalidCells = new List<NumberCell>();
             foreach (var row in _numbersRows)
