@@ -53,10 +53,10 @@ namespace Sudoku.Core
 
             // When set, character i * 9 + j goes to row j, column i, which transposes the grid; a
             // transpose also keeps every rule intact.
-            var horizontal = rnd.Next() % 2 == 1;
+            var transpose = rnd.Next() % 2 == 1;
             for (int i = 0; i < 9; i++)
                 for (int j = 0; j < 9; j++)
-                    if (horizontal)
+                    if (transpose)
                         result[j, i] = colorShift[solutionString[i * 9 + j]];
                     else
                         result[i, j] = colorShift[solutionString[i * 9 + j]];
